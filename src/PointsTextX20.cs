@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class PointsTextX20 : PointsText {
+
+}
