@@ -147,6 +147,7 @@ public class IAPManager: MonoBehaviour, IStoreListener
         if (String.Equals(args.purchasedProduct.definition.id, kProductIDNonConsumable, StringComparison.Ordinal))
         {
             Debug.Log(string.Format("ProcessPurchase: PASS. Product: '{0}'", args.purchasedProduct.definition.id));
+            Game.gameInstance.SetNoAdMode(true);
         }
         // Or ... an unknown product has been purchased by this user.
         else
