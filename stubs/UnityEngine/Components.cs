@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] positions = new Vector3[0];
+        private Vector3[] positions = new Vector3[2];
 
         public int positionCount
         {

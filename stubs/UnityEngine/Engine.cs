@@ -183,7 +183,18 @@ namespace UnityEngine
             while (coroutine.stack.Count > 0)
             {
                 IEnumerator top = coroutine.stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                try
+                {
+                    more = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                    coroutine.stack.Clear();
+                    break;
+                }
+                if (!more)
                 {
                     coroutine.stack.Pop();
                     continue;
