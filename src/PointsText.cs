@@ -3,6 +3,7 @@ using UnityEngine;
 public class PointsText : IPoolableObject {
     public void PlayAnimation() {
         GetComponent<Animator>().SetTrigger("Rise");
+        Invoke("UnloadSelf", 1f);
     }
 
     public void UnloadSelf() {
