@@ -67,12 +67,15 @@ public abstract class GameTest : IDisposable
         Wait(1f);
     }
 
-    /// <summary>Drops the ball onto the thing from above, dx from its centre, and waits until it has bounced off.</summary>
-    protected static void DropOn(GameObject target, float dx = 0f)
+    /// <summary>
+    /// Drops the ball onto the thing from above, dx from its centre. It lands 0.4 s later and
+    /// bounces to its highest point (where a win is seen) 1.5 s after the drop, back 2.4 s after.
+    /// </summary>
+    protected static void DropOn(GameObject target, float dx = 0f, float seconds = 1.8f)
     {
         ball.GetComponent<PhysicsStats>().SetForce(Vector3.zero);
         ball.transform.position = target.transform.position + new Vector3(dx, 3f, 0f);
-        Wait(1.2f);
+        Wait(seconds);
     }
 
     protected static void Launch(float dx, float dy)
@@ -84,7 +87,17 @@ public abstract class GameTest : IDisposable
         Engine.Release();
     }
 
-    protected void Die()
+    protected static void WinLevel()
+    {
+        foreach (GameObject box in level.activePlatforms.ToArray())
+        {
+            DropOn(box);
+        }
+        Assert.True(game.winUI.activeSelf);
+    }
+
+    /// <summary>Launches the ball away from the boxes, into the void.</summary>
+    protected static void Die()
     {
         Launch(200, -200);
         Wait(4f);
