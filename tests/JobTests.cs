@@ -87,6 +87,7 @@ public class JobTests : GameTest
         DropOn(first);
         Assert.Equal("20", game.scoreText.text);
         Assert.Contains("Audio: play 5", log.ToString());
+        Assert.DoesNotContain(PoolManager.poolManagerInstance.usedPointsText, text => text is PointsTextX20);
 
         DropOn(level.activePlatforms[2], 0.7f, 0.6f);
         Assert.Equal("30", game.scoreText.text);
@@ -220,7 +221,9 @@ public class JobTests : GameTest
     {
         WinLevel();
         Click("Next");
+        Assert.True(FadeScreen.instance.fadeImage.gameObject.activeSelf);
         Wait(1f);
+        Assert.False(FadeScreen.instance.fadeImage.gameObject.activeSelf);
         Assert.Equal(2, level.activePlatforms.Count);
         Assert.Equal(0, Interstitials());
 

@@ -77,15 +77,20 @@ public class RuleTests : GameTest
         Assert.Equal(typeof(ObstacleMoving), obstacle.GetType());
         Assert.Equal(1, pool.GetObstacleCount<ObstacleMoving>());
         Assert.Equal(0, pool.GetObstacleCount<Obstacle>());
+        Wait(0.5f);
+        Assert.Equal(5f, obstacle.transform.position.y);
+        Assert.InRange(obstacle.transform.position.x, 3.5f, 6.5f);
+        Assert.NotEqual(5f, obstacle.transform.position.x);
 
-        Vector3 parked = pool.platformGroup.GetComponentsInChildren<Platform>()[0].transform.position;
         pool.UnloadAllPlatforms();
         pool.UnloadAllObstacles();
         Assert.Empty(pool.usedPlatforms);
         Assert.Equal(30, pool.readyPlatforms.Count);
         Assert.Equal(10, pool.readyObstacles.Count);
         Assert.Equal(pool.obstacleGroup, obstacle.transform.parent);
-        Assert.NotEqual(new Vector3(5f, 5f, 0f), obstacle.transform.position);
+        Vector3 parkedObstacle = obstacle.transform.position;
+        Wait(0.5f);
+        Assert.Equal(parkedObstacle, obstacle.transform.position);
     }
 
     [Fact]

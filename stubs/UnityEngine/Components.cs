@@ -34,7 +34,6 @@ namespace UnityEngine
         public Material material
         {
             get { return instance ?? (instance = new Material()); }
-            set { instance = value; }
         }
     }
 

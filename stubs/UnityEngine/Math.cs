@@ -184,8 +184,6 @@ namespace UnityEngine
             generator = new System.Random(seed);
         }
 
-        public static float value => (float)generator.NextDouble();
-
         /// <summary>A whole number from min up to, not including, max (min when they are equal).</summary>
         public static int Range(int min, int max)
         {
