@@ -111,9 +111,10 @@ namespace UnityEngine
             {
                 foreach (GameObject gameObject in Engine.objects)
                 {
-                    if (gameObject.tag == "MainCamera" && gameObject.activeInHierarchy && gameObject.GetComponent<Camera>() != null)
+                    Camera camera = gameObject.GetComponent<Camera>();
+                    if (gameObject.tag == "MainCamera" && gameObject.activeInHierarchy && camera != null)
                     {
-                        return gameObject.GetComponent<Camera>();
+                        return camera;
                     }
                 }
                 return null;

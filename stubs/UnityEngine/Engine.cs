@@ -63,7 +63,10 @@ namespace UnityEngine
         {
             foreach (GameObject gameObject in objects.ToArray())
             {
-                DestroyTree(gameObject);
+                if (!gameObject.destroyed)
+                {
+                    DestroyTree(gameObject);
+                }
             }
             behaviours.Clear();
             destroyQueue.Clear();
@@ -164,12 +167,15 @@ namespace UnityEngine
         private static void DestroyTree(GameObject gameObject)
         {
             gameObject.transform.SetParentRaw(null);
-            foreach (Component component in gameObject.GetComponentsInChildren<Component>(true))
+            foreach (Transform part in gameObject.GetComponentsInChildren<Transform>(true))
             {
-                (component as MonoBehaviour)?.StopAllCoroutines();
-                component.destroyed = true;
-                component.gameObject.destroyed = true;
-                objects.Remove(component.gameObject);
+                part.gameObject.destroyed = true;
+                objects.Remove(part.gameObject);
+                foreach (Component component in part.gameObject.components)
+                {
+                    (component as MonoBehaviour)?.StopAllCoroutines();
+                    component.destroyed = true;
+                }
             }
         }
 

@@ -103,7 +103,7 @@ namespace UnityEngine
 
         internal static void Step()
         {
-            foreach (GameObject gameObject in Engine.objects.ToArray())
+            foreach (GameObject gameObject in Engine.objects)
             {
                 Rigidbody body = gameObject.GetComponent<Rigidbody>();
                 if (body != null && !body.isKinematic && gameObject.activeInHierarchy)
