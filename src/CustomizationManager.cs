@@ -29,7 +29,18 @@ public class CustomizationManager : MonoBehaviour
             {
                 data.unlocked = true;
                 newUnlock = true;
+                foreach (CustomizationData other in customizationData)
+                {
+                    other.equipped = other == data;
+                }
             }
+        }
+
+        if (newUnlock)
+        {
+            // The plain ball first, so that the look worn before comes off.
+            Game.gameInstance.player.ChangePlayerObject(-1);
+            Game.gameInstance.player.ChangePlayerObject(GetEquippedCustomization());
         }
 
         if (showBanner && newUnlock)

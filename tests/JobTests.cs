@@ -316,14 +316,13 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void CompletingTheUnlockLevelUnlocksALookAndTheSavedEquippedLookIsShownAtStart()
+    public void CompletingTheUnlockLevelUnlocksALookThatTheBallWearsNowAndAfterARestart()
     {
         CustomizationManager looks = CustomizationManager.instance;
         WinLevel();
         Assert.False(looks.customizationData[0].unlocked);
         Click("Next");
         Wait(1f);
-        looks.customizationData[0].equipped = true;
         WinLevel();
         Assert.True(looks.customizationData[0].unlocked);
         Assert.False(looks.customizationData[1].unlocked);
@@ -331,10 +330,20 @@ public class JobTests : GameTest
         Click("Next");
         Wait(1f);
         Assert.False(looks.customisationBanner.gameObject.activeSelf);
+        AssertWearsTheFirstLook();
 
         StartProgram();
+        AssertWearsTheFirstLook();
+    }
+
+    private static void AssertWearsTheFirstLook()
+    {
+        Assert.Equal(0, CustomizationManager.instance.GetEquippedCustomization());
         Assert.True(ball.alternatePlayerObjects[0].gameObject.activeSelf);
+        Assert.False(ball.alternatePlayerObjects[1].gameObject.activeSelf);
         Assert.False(ball.GetComponent<MeshRenderer>().enabled);
+        Assert.True(ball.alternatePlayerObjects[0].trail.gameObject.activeSelf);
+        Assert.False(ball.moveTrail.gameObject.activeSelf);
     }
 
     [Fact]

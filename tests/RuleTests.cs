@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on: the ad manager's pacing, the pool, and the boxes' solidity.</summary>
+/// <summary>The rules that the jobs rest on: the ad manager's pacing, the pool, the boxes' solidity and the looks.</summary>
 public class RuleTests : GameTest
 {
     private static AdManagerMoPub ads => AdManagerMoPub.adManagerMoPubInstance;
@@ -120,5 +120,18 @@ public class RuleTests : GameTest
         DropOn(falling.gameObject, 0f, 0.6f);
         Assert.False(falling.isSolid);
         Assert.False(falling.GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
+    public void ALaterLookIsEquippedInsteadOfTheOneWornBefore()
+    {
+        BuildLevel(2);
+        WinLevel();
+        BuildLevel(5);
+        WinLevel();
+        Assert.False(CustomizationManager.instance.customizationData[0].equipped);
+        Assert.Equal(1, CustomizationManager.instance.GetEquippedCustomization());
+        Assert.False(ball.alternatePlayerObjects[0].gameObject.activeSelf);
+        Assert.True(ball.alternatePlayerObjects[1].gameObject.activeSelf);
     }
 }
