@@ -5,6 +5,7 @@
  */
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
 public static class MainScene
@@ -144,6 +145,9 @@ public static class MainScene
         settings.GetComponent<Button>().onClick.AddListener(game.settingsButton.ToggleSound);
         Button(mainMenu, "Restore", 0f, -700f, iapManager.RestorePurchases);
         game.noAdsButton = Button(mainMenu, "NoAds", 300f, -700f, game.ShowAdButtonConfirmation).gameObject;
+        IAPButton coins10 = Button(mainMenu, "Coins10", 300f, -850f, null).gameObject.AddComponent<IAPButton>();
+        coins10.productId = "coins_10";
+        coins10.onPurchaseComplete.AddListener(product => game.Purchase10Coins());
         game.noAdsConfirmationWindow = Ui("NoAdsWindow", mainMenu.transform, -79f, -5752f);
         Button(game.noAdsConfirmationWindow, "NoAdsYes", -150f, 0f, () => { iapManager.BuyNonConsumable(); game.HideAdButtonConfirmation(); });
         Button(game.noAdsConfirmationWindow, "NoAdsNo", 150f, 0f, game.HideAdButtonConfirmation);

@@ -1,16 +1,22 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing, UnityEngine.Purchasing.Security and the
-// CodelessIAPStoreListener): one store, which answers unpaid. UnityPurchasing.Initialize reports
-// OnInitialized on a later frame with the builder's products; a purchase fails on a later frame
-// and no product has a receipt. Only the tests can switch the store to paid (Store.paid); then a
-// purchase is handed to ProcessPurchase and the product keeps its receipt for the next start.
+// Stand-in for Unity IAP (UnityEngine.Purchasing, UnityEngine.Purchasing.Security, the
+// CodelessIAPStoreListener and the codeless IAPButton): one store, which answers unpaid.
+// UnityPurchasing.Initialize reports OnInitialized on a later frame with the builder's products;
+// a purchase fails on a later frame and no product has a receipt. Only the tests can switch the
+// store to paid (Store.paid); then a purchase is handed to ProcessPurchase and the product keeps
+// its receipt for the next start. The codeless catalog holds each IAPButton's product, as a
+// consumable; pressing the button buys it from the same store, and its onPurchaseComplete or (with
+// a log line) onPurchaseFailed is called on a later frame.
 using System;
 using System.Collections.Generic;
+using UnityEngine.Events;
 using UnityEngine.Purchasing.Security;
+using UnityEngine.UI;
 
 namespace UnityEngine.Purchasing
 {
     public enum ProductType
     {
+        Consumable,
         NonConsumable
     }
 
@@ -129,9 +135,42 @@ namespace UnityEngine.Purchasing
 
         public static CodelessIAPStoreListener Instance { get; } = new CodelessIAPStoreListener();
 
+        internal readonly ConfigurationBuilder catalog = new ConfigurationBuilder();
+
         public Product GetProduct(string productID)
         {
-            return Store.current?.products.WithID(productID);
+            return Store.current == null ? null : Store.current.products.WithID(productID) ?? catalog.products.WithID(productID);
+        }
+    }
+
+    public class IAPButton : MonoBehaviour
+    {
+        public string productId;
+        public UnityEvent<Product> onPurchaseComplete = new UnityEvent<Product>();
+        public UnityEvent<Product, PurchaseFailureReason> onPurchaseFailed = new UnityEvent<Product, PurchaseFailureReason>();
+
+        private void Start()
+        {
+            if (CodelessIAPStoreListener.Instance.catalog.products.WithID(productId) == null)
+            {
+                CodelessIAPStoreListener.Instance.catalog.AddProduct(productId, ProductType.Consumable);
+            }
+            GetComponent<Button>().onClick.AddListener(PurchaseProduct);
+        }
+
+        private void PurchaseProduct()
+        {
+            Product product = CodelessIAPStoreListener.Instance.GetProduct(productId);
+            if (product == null)
+            {
+                Debug.Log("IAPButton: the store is not initialized; " + productId + " not purchased");
+                return;
+            }
+            Store.current.Purchase(product, () => onPurchaseComplete.Invoke(product), reason =>
+            {
+                Debug.Log("IAPButton: purchase of " + productId + " failed: " + reason);
+                onPurchaseFailed.Invoke(product, reason);
+            });
         }
     }
 
@@ -152,15 +191,20 @@ namespace UnityEngine.Purchasing
 
         public void InitiatePurchase(Product product)
         {
+            Purchase(product, () => listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product }), reason => listener.OnPurchaseFailed(product, reason));
+        }
+
+        internal void Purchase(Product product, Action complete, Action<PurchaseFailureReason> failed)
+        {
             Engine.Later(() =>
             {
                 if (!paid)
                 {
-                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    failed(PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
                 owned.Add(product.definition.id);
-                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+                complete();
             });
         }
 

@@ -289,12 +289,28 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void TenCoinsAreAddedAndSaved()
+    public void TheTenCoinsButtonNeedsAPaidStoreAndItsCoinsAreSaved()
     {
-        game.Purchase10Coins();
-        Assert.Equal("10", game.currencyText.text);
-        StartProgram();
-        Assert.Equal(10, game.GetCurrencyCount());
+        Wait(0.2f);
+        Click("Coins10");
+        Wait(0.2f);
+        Assert.Equal(0, game.GetCurrencyCount());
+        Assert.Contains("IAPButton: purchase of coins_10 failed", log.ToString());
+
+        Store.paid = true;
+        try
+        {
+            Click("Coins10");
+            Wait(0.2f);
+            Assert.Equal("10", game.currencyText.text);
+            StartProgram();
+            Assert.Equal(10, game.GetCurrencyCount());
+        }
+        finally
+        {
+            Store.paid = false;
+            Store.owned.Clear();
+        }
     }
 
     [Fact]
