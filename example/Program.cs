@@ -1,6 +1,7 @@
 // The host's part: loads the scene, runs the frames and plays the player's finger, read as commands
 // from standard input (wait S, press X Y, move X Y, release, click NAME). After each command it
-// prints the panels shown, each shown Text as name=text, and the ball's position. Logs go to
+// prints the panels shown, each shown Text as name=text, the ball's position and the look it wears,
+// and what the level holds: its boxes, the coins still to pick up and the obstacles. Logs go to
 // standard error.
 using System;
 using System.Collections.Generic;
@@ -101,6 +102,37 @@ public static class Program
                 texts.Add(text.gameObject.name + "=" + text.text);
             }
         }
-        return said + " | " + string.Join(" ", panels) + " | " + string.Join(" ", texts) + " | ball " + Game.gameInstance.player.transform.position;
+        Player player = Game.gameInstance.player;
+        CustomisationObject look = Array.Find(player.alternatePlayerObjects, worn => worn.gameObject.activeSelf);
+        return said + " | " + string.Join(" ", panels) + " | " + string.Join(" ", texts) + " | ball " + player.transform.position
+            + (look != null ? " wearing " + look.gameObject.name : "") + Level();
+    }
+
+    /// <summary>The boxes in order (a hit random box as what it turned into), the coins still to pick up and the obstacles.</summary>
+    private static string Level()
+    {
+        LevelCreationManager level = Game.gameInstance.levelCreationManager;
+        var boxes = new List<string>();
+        foreach (GameObject box in level.activePlatforms)
+        {
+            Platform shown = box.GetComponent<Platform>();
+            string kind = shown.GetType().Name;
+            if (!box.activeSelf)
+            {
+                int id = shown.GetId();
+                shown = (Platform)PoolManager.poolManagerInstance.usedPlatforms.Find(used => used is Platform platform && platform.GetId() == id && !level.activePlatforms.Contains(used.gameObject));
+                kind += ">" + shown.GetType().Name;
+            }
+            boxes.Add(kind + " " + shown.transform.position + (shown.isHit ? " hit" : ""));
+        }
+        var coins = level.coins.FindAll(coin => coin.transform.parent == null).ConvertAll(Thing);
+        var obstacles = level.obstacles.ConvertAll(Thing);
+        return " | boxes " + string.Join(", ", boxes) + (coins.Count > 0 ? " | coins " + string.Join(", ", coins) : "")
+            + (obstacles.Count > 0 ? " | obstacles " + string.Join(", ", obstacles) : "");
+    }
+
+    private static string Thing(GameObject thing)
+    {
+        return thing.GetComponent<IPoolableObject>().GetType().Name + " " + thing.transform.position;
     }
 }
