@@ -2,6 +2,7 @@
 // their state only, nothing is drawn; a Button's onClick calls its listeners when invoked. UI
 // components live on objects made with a RectTransform. An event with an argument hands it to its
 // listeners.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -9,61 +10,50 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public class UnityEvent
-    {
-        private readonly List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            listeners.Add(call);
-        }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in listeners.ToArray())
-            {
-                call();
-            }
-        }
-    }
-
     public delegate void UnityAction<T0>(T0 arg0);
-
-    public class UnityEvent<T0>
-    {
-        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            listeners.Add(call);
-        }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in listeners.ToArray())
-            {
-                call(arg0);
-            }
-        }
-    }
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public class UnityEvent<T0, T1>
+    /// <summary>The listeners of an event, called in the order they were added.</summary>
+    public abstract class UnityEventBase<TCall>
     {
-        private readonly List<UnityAction<T0, T1>> listeners = new List<UnityAction<T0, T1>>();
+        private readonly List<TCall> listeners = new List<TCall>();
 
-        public void AddListener(UnityAction<T0, T1> call)
+        public void AddListener(TCall call)
         {
             listeners.Add(call);
         }
 
+        protected void CallEach(Action<TCall> invoke)
+        {
+            foreach (TCall call in listeners.ToArray())
+            {
+                invoke(call);
+            }
+        }
+    }
+
+    public class UnityEvent : UnityEventBase<UnityAction>
+    {
+        public void Invoke()
+        {
+            CallEach(call => call());
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
+    {
+        public void Invoke(T0 arg0)
+        {
+            CallEach(call => call(arg0));
+        }
+    }
+
+    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
+    {
         public void Invoke(T0 arg0, T1 arg1)
         {
-            foreach (UnityAction<T0, T1> call in listeners.ToArray())
-            {
-                call(arg0, arg1);
-            }
+            CallEach(call => call(arg0, arg1));
         }
     }
 }
