@@ -320,6 +320,8 @@ public class AdManagerMoPub : MonoBehaviour
 			else
 			{
 				Debug.Log("Trying to play unloaded reward ad");
+				AdFinished(AdResult.Failed);
+				yield break;
 			}
 		
 		}
@@ -439,8 +441,8 @@ public class AdManagerMoPub : MonoBehaviour
 		// Cleared so that StartRewardLoadingAttempts below can begin a new cycle.
 		rewardLoadTimerStarted = false;
 
-		// If the reward event came first, AdFinished has already run and the close only resets the
-		// flag; otherwise closing early counts as a skip.
+		// If the reward event came first, AdFinished has already run and the close resets the flag;
+		// otherwise closing early counts as a skip. Either way a new rewarded ad is loaded.
 		if(!hasBeenRewarded)
 		{
 			AdFinished(AdResult.Skipped);
@@ -449,6 +451,7 @@ public class AdManagerMoPub : MonoBehaviour
 		else
 		{
 			hasBeenRewarded = false;
+			StartRewardLoadingAttempts();
 		}
 	}
 	private void OnRewardedVideoFailedToPlay(string adUnitId, string errorMsg)

@@ -38,8 +38,6 @@ public class CustomizationManager : MonoBehaviour
 
         if (newUnlock)
         {
-            // The plain ball first, so that the look worn before comes off.
-            Game.gameInstance.player.ChangePlayerObject(-1);
             Game.gameInstance.player.ChangePlayerObject(GetEquippedCustomization());
         }
 

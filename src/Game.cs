@@ -263,7 +263,7 @@ public class Game : MonoBehaviour
         deathScoreBestText.text = $"Best: " + bestScore.ToString();
         deathScoreText.text = currentScore.ToString();
         deathLevelText.text = $"Level {currentLevel} Failed!";
-        if (currency == 2)
+        if (currency == 0)
         {
             AdManagerMoPub.adManagerMoPubInstance.StartRewardLoadingAttempts();
         }

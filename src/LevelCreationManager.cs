@@ -148,7 +148,7 @@ public class LevelCreationManager : MonoBehaviour
         {
             numToSpawn = 5;
         }
-        else if(numToSpawn <= 0)
+        else if(numToSpawn <= 0 && spawnPoints.Count > 0)
         {
             numToSpawn = 1;
         }
@@ -174,7 +174,6 @@ public class LevelCreationManager : MonoBehaviour
         }
 
         int message = Random.Range(0, 2 + (int)Mathf.Floor((Game.gameInstance.currentLevel / 10)));
-        message = 2;
         if (message > spawnPoints.Count)
             message = spawnPoints.Count;
 

@@ -68,7 +68,7 @@ public static class MainScene
             Trigger("Obstacle", poolManager.obstacleGroup, new Vector3(i * 10f, 0f, 0f)).AddComponent<Obstacle>();
             Trigger("Obstacle", poolManager.obstacleGroup, new Vector3(i * 10f, 20f, 0f)).AddComponent<ObstacleMoving>();
         }
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < 10; i++)
         {
             Trigger("Collectible", poolManager.collectibleGroup, new Vector3(i * 10f, 0f, 0f)).AddComponent<Collectible>();
             Trigger("Collectible", poolManager.collectibleGroup, new Vector3(i * 10f, 20f, 0f)).AddComponent<CollectibleTrajectory>();

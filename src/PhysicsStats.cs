@@ -117,7 +117,7 @@ public class PhysicsStats : MonoBehaviour
 
         rotateDirection.x = x;
         rotateDirection.y = y;
-        rotateDirection.z = 0;
+        rotateDirection.z = z;
     }
 
     void Update()

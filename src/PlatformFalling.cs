@@ -34,7 +34,7 @@ public class PlatformFalling : Platform
     {
         base.NormalHit(velocity);
         GetComponent<BoxCollider>().enabled = false;
-        float fallSpeed = velocity.magnitude;
+        float fallSpeed = -velocity.magnitude;
 
         if (fallSpeed > -20f)
         {

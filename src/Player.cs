@@ -74,6 +74,9 @@ public class Player : MonoBehaviour {
     public void ChangePlayerObject(int id) {
         Debug.Log("Changing player object!!!");
         if (id != -1) {
+            if (currentSelectedPlayerObject != -1) {
+                alternatePlayerObjects[currentSelectedPlayerObject].ToggleObject(false);
+            }
             GetComponent<MeshRenderer>().enabled = false;
             alternatePlayerObjects[id].ToggleObject(true);
             moveTrail.gameObject.SetActive(false);

@@ -57,35 +57,35 @@ public class PoolManager : MonoBehaviour {
 
     public GameObject Load(Vector3 spawnPos, System.Type type) {
         if (type.Equals(typeof(Collectible))) {
-            return LoadCollectible<Collectible>(spawnPos).gameObject;
+            return LoadCollectible<Collectible>(spawnPos)?.gameObject;
         }
 
         if(type.Equals(typeof(CollectibleTrajectory))) {
-            return LoadCollectible<CollectibleTrajectory>(spawnPos).gameObject;
+            return LoadCollectible<CollectibleTrajectory>(spawnPos)?.gameObject;
         }
 
         if (type.Equals(typeof(Platform))) {
-            return LoadPlatform<Platform>(spawnPos).gameObject;
+            return LoadPlatform<Platform>(spawnPos)?.gameObject;
         }
 
         if(type.Equals(typeof(PlatformFalling))) {
-            return LoadPlatform<PlatformFalling>(spawnPos).gameObject;
+            return LoadPlatform<PlatformFalling>(spawnPos)?.gameObject;
         }
 
         if (type.Equals(typeof(RandomBox))) {
-            return LoadPlatform<RandomBox>(spawnPos).gameObject;
+            return LoadPlatform<RandomBox>(spawnPos)?.gameObject;
         }
 
         if (type.Equals(typeof(Obstacle))) {
-            return LoadObstacle<Obstacle>(spawnPos).gameObject;
+            return LoadObstacle<Obstacle>(spawnPos)?.gameObject;
         }
 
         if (type.Equals(typeof(PointsText))) {
-            return LoadPointsText<PointsText>(spawnPos).gameObject;
+            return LoadPointsText<PointsText>(spawnPos)?.gameObject;
         }
 
         if(type.Equals(typeof(ObstacleMoving))) {
-            return LoadObstacle<ObstacleMoving>(spawnPos).gameObject;
+            return LoadObstacle<ObstacleMoving>(spawnPos)?.gameObject;
         }
 
         return null;

@@ -39,6 +39,11 @@ public class JobTests : GameTest
         BuildLevel(5);
         BuildLevel(4);
         Assert.Equal(layout, Layout());
+
+        level.ClearPlatforms();
+        level.ClearObstacles();
+        level.SpawnObjects();
+        Assert.Empty(level.obstacles);
     }
 
     private static string Layout()
@@ -97,7 +102,7 @@ public class JobTests : GameTest
     [Fact]
     public void FlyingThroughACoinCountsItAndWinningAddsItToTheCoins()
     {
-        BuildLevel(2);
+        BuildLevel(3);
         Collectible coin = level.coins[0].GetComponent<Collectible>();
         ball.transform.position = coin.transform.position;
         Wait(0.1f);
@@ -191,6 +196,7 @@ public class JobTests : GameTest
             Wait(3f);
             Assert.Equal(5, game.GetCurrencyCount());
             Assert.NotNull(FindButton("ContinueCoin"));
+            Assert.True(AdManagerMoPub.adManagerMoPubInstance.CheckIfRewardAdLoaded());
         }
         finally
         {

@@ -45,12 +45,16 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void AFailedRewardLoadIsRetriedAboutSixSecondsLater()
+    public void AFailedRewardLoadIsRetriedAboutSixSecondsLaterAndShowingNoRewardAdReportsAFailure()
     {
         MoPubAndroid.requestsFail = true;
         try
         {
             Wait(1f);
+            int result = -1;
+            game.StartCoroutine(ads.ShowAdWhenReady("reward", code => result = code));
+            Assert.Equal(2, result);
+            Assert.True(AudioManager.audioManagerInstance.canSound);
             MoPubAndroid.requestsFail = false;
             Wait(4.5f);
             Assert.False(ads.CheckIfRewardAdLoaded());
@@ -73,6 +77,7 @@ public class RuleTests : GameTest
             loaded++;
         }
         Assert.Equal(9, loaded);
+        Assert.Null(pool.Load(Vector3.zero, typeof(Platform)));
         Obstacle obstacle = pool.LoadObstacle<ObstacleMoving>(new Vector3(5f, 5f, 0f));
         Assert.Equal(typeof(ObstacleMoving), obstacle.GetType());
         Assert.Equal(1, pool.GetObstacleCount<ObstacleMoving>());
