@@ -446,13 +446,12 @@ public class AdManagerMoPub : MonoBehaviour
 		if(!hasBeenRewarded)
 		{
 			AdFinished(AdResult.Skipped);
-			StartRewardLoadingAttempts();
 		}
 		else
 		{
 			hasBeenRewarded = false;
-			StartRewardLoadingAttempts();
 		}
+		StartRewardLoadingAttempts();
 	}
 	private void OnRewardedVideoFailedToPlay(string adUnitId, string errorMsg)
 	{
