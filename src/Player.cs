@@ -301,14 +301,14 @@ public class Player : MonoBehaviour {
         FreezePhysics();
         moveTrail.Clear();
         gameObject.SetActive(false);
-        Vector3 layerStartPos;
+        Vector3 playerStartPos;
         if (isContinue == false) {
-            layerStartPos = new Vector3(-46.43f, 4.98f, 2.7965f);
+            playerStartPos = new Vector3(-46.43f, 4.98f, 2.7965f);
         } else {
-            layerStartPos = lastPlatformPos + new Vector3(0, 4.98f, 0);
+            playerStartPos = lastPlatformPos + new Vector3(0, 4.98f, 0);
         }        
-        transform.position = layerStartPos;
-        ResetCamera(layerStartPos);
+        transform.position = playerStartPos;
+        ResetCamera(playerStartPos);
         UnFreezePhysics();
         EnablePlayerMesh();
         gameObject.GetComponent<Collider>().enabled = true;
