@@ -308,7 +308,7 @@ public class PhysicsStats : MonoBehaviour
 
         int currentAddIndex = 0;
 
-        float loteriOdd = 0;
+        float stepsSinceLastPoint = 0;
 
         for (int i = 1; i <= iterationCount; i++)
         {
@@ -319,18 +319,18 @@ public class PhysicsStats : MonoBehaviour
                 trajectoryEndPoint = currentPoint;
             }
 
-            if (loteriOdd == Mathf.Ceil(poleSpacingMultipler / iterationCount))
+            if (stepsSinceLastPoint == Mathf.Ceil(poleSpacingMultipler / iterationCount))
             {
                 if (currentAddIndex < trajResolution)
                 {
                     positions[currentAddIndex] = currentPoint;
                     currentAddIndex++;
-                    loteriOdd = 0;
+                    stepsSinceLastPoint = 0;
                 }
             }
 
             currentPoint += (newDir) / 100;
-            loteriOdd++;
+            stepsSinceLastPoint++;
         }
 
         trajectLine.SetPositions(positions);
