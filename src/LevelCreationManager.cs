@@ -173,11 +173,11 @@ public class LevelCreationManager : MonoBehaviour
             spawnVals.Clear();
         }
 
-        int message = Random.Range(0, 2 + (int)Mathf.Floor((Game.gameInstance.currentLevel / 10)));
-        if (message > spawnPoints.Count)
-            message = spawnPoints.Count;
+        int numCoinsToSpawn = Random.Range(0, 2 + (int)Mathf.Floor((Game.gameInstance.currentLevel / 10)));
+        if (numCoinsToSpawn > spawnPoints.Count)
+            numCoinsToSpawn = spawnPoints.Count;
 
-        for (int i = 0; i < message; i++)
+        for (int i = 0; i < numCoinsToSpawn; i++)
         {
             int index = Random.Range(0, spawnPoints.Count);
             spawnVals.Add(spawnPoints[index]);
