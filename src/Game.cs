@@ -345,8 +345,8 @@ public class Game : MonoBehaviour
     IEnumerator IncrementLevelBar()
     {
         float distance = Mathf.Abs(-148.2f - 164.6f);
-        double incrementValue = (1/distance) * (distance/(boxCount + 1));
-        float nextMaxFill = levelBar.fillAmount + (float)incrementValue;
+        float incrementValue = (1/distance) * (distance/(boxCount + 1));
+        float nextMaxFill = levelBar.fillAmount + incrementValue;
         if (boxesHit > 0)
         {
             boxIcons[boxesHit - 1].color = Color.white;
@@ -357,7 +357,7 @@ public class Game : MonoBehaviour
         }
         while (levelBar.fillAmount < nextMaxFill)
         {
-            levelBar.fillAmount = levelBar.fillAmount + (float)incrementValue * 0.05f;
+            levelBar.fillAmount = levelBar.fillAmount + incrementValue * 0.05f;
             yield return new WaitForSeconds(0.01f);
         }
     }
