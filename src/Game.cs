@@ -300,16 +300,16 @@ public class Game : MonoBehaviour
 
     private void CreateCoinIcons(int tempCoins)
     {   
-        float startPos = -89.69999f; 
-        float endPos = -71.49996f; 
-        float incrementValue = Mathf.Abs(endPos - 73.99984f) / (levelCreationManager.GetCurrentLevelCoinCount() + 1);
+        float posY = -89.69999f; 
+        float startPos = -71.49996f; 
+        float incrementValue = Mathf.Abs(startPos - 73.99984f) / (levelCreationManager.GetCurrentLevelCoinCount() + 1);
         for (int i = 0; i < coinIcons.Length; i++)
         {
-            float newPos = endPos + ((i + 1) * incrementValue);
+            float newPos = startPos + ((i + 1) * incrementValue);
             if (i < levelCreationManager.GetCurrentLevelCoinCount())
             {
                 coinIcons[i].color = new Color(0.5f, 0.5f, 0.5f);
-                coinIcons[i].rectTransform.localPosition = new Vector3(newPos, startPos, 0f);
+                coinIcons[i].rectTransform.localPosition = new Vector3(newPos, posY, 0f);
             }
             else
             {
