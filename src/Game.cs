@@ -483,9 +483,9 @@ public class Game : MonoBehaviour
         currencyText.text = $"{currency}";
         
         levelColor = new Color(1, 1, 1, 1);
-        var incrementValue = 1f - (0.01f * currentLevel);
-        levelColor.g = incrementValue;
-        levelColor.b = incrementValue;
+        var colorValue = 1f - (0.01f * currentLevel);
+        levelColor.g = colorValue;
+        levelColor.b = colorValue;
         backGroundMat.SetColor("_Color", levelColor);
         CreateBoxIcons();
         
