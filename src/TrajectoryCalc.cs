@@ -38,7 +38,7 @@ public class TrajectoryCalc : MonoBehaviour {
         float maxDistance = (velocity * velocity * Mathf.Sin(2 * radianAngle)) / gravity;
 
         for (int i = 1; i <= resolution; i++) {
-            float t = (float)i / (float)resolution;
+            float t = (float)i / resolution;
             arcArray[i]=CalculateArcPoint(t, maxDistance);
         }
 
