@@ -4,8 +4,8 @@
 // a purchase fails on a later frame and no product has a receipt. Only the tests can switch the
 // store to paid (Store.paid); then a purchase is handed to ProcessPurchase and the product keeps
 // its receipt for the next start. The codeless catalog holds each IAPButton's product, as a
-// consumable; pressing the button buys it from the same store, and its onPurchaseComplete or (with
-// a log line) onPurchaseFailed is called on a later frame.
+// consumable; pressing the button buys it from the same store, and on a later frame its
+// onPurchaseComplete is called or the failure is logged.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -147,7 +147,6 @@ namespace UnityEngine.Purchasing
     {
         public string productId;
         public UnityEvent<Product> onPurchaseComplete = new UnityEvent<Product>();
-        public UnityEvent<Product, PurchaseFailureReason> onPurchaseFailed = new UnityEvent<Product, PurchaseFailureReason>();
 
         private void Start()
         {
@@ -166,11 +165,7 @@ namespace UnityEngine.Purchasing
                 Debug.Log("IAPButton: the store is not initialized; " + productId + " not purchased");
                 return;
             }
-            Store.current.Purchase(product, () => onPurchaseComplete.Invoke(product), reason =>
-            {
-                Debug.Log("IAPButton: purchase of " + productId + " failed: " + reason);
-                onPurchaseFailed.Invoke(product, reason);
-            });
+            Store.current.Purchase(product, () => onPurchaseComplete.Invoke(product), reason => Debug.Log("IAPButton: purchase of " + productId + " failed: " + reason));
         }
     }
 

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     /// <summary>The listeners of an event, called in the order they were added.</summary>
     public abstract class UnityEventBase<TCall>
     {
@@ -46,14 +44,6 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             CallEach(call => call(arg0));
-        }
-    }
-
-    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            CallEach(call => call(arg0, arg1));
         }
     }
 }
