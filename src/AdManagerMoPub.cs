@@ -392,7 +392,7 @@ public class AdManagerMoPub : MonoBehaviour
 	/// <summary>
 	/// The first rewarded request is sent here, once the SDK reports that it is initialized.
 	/// </summary>
-	private void OnSdkInitilized(string sdkInfoDunno)
+	private void OnSdkInitilized(string adUnitId)
 	{
 		//Sdk only initilized in rewarded ad plugin, so request reward here;
 		RequestReward();
@@ -461,7 +461,7 @@ public class AdManagerMoPub : MonoBehaviour
 		AdFinished(AdResult.Failed);
 		StartRewardLoadingAttempts();
 	}
-	private void OnRewardedVideoReceivedReward(string adUnitId, string json, float rewardAmountDunno)
+	private void OnRewardedVideoReceivedReward(string adUnitId, string json, float rewardAmount)
 	{
 		MonoBehaviour.print("HandleRewardBasedVideoRewarded event received");
 		hasBeenRewarded = true;
